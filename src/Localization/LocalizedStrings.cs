@@ -142,7 +142,7 @@ public sealed class LocalizedStrings : INotifyPropertyChanged
             return CultureInfo.GetCultureInfo("pt-PT");
         }
 
-        if (culture.Name.Equals("zh-Hant", StringComparison.OrdinalIgnoreCase)
+        if (culture.Name.StartsWith("zh-Hant", StringComparison.OrdinalIgnoreCase)
             || culture.Name.StartsWith("zh-TW", StringComparison.OrdinalIgnoreCase)
             || culture.Name.StartsWith("zh-HK", StringComparison.OrdinalIgnoreCase)
             || culture.Name.StartsWith("zh-MO", StringComparison.OrdinalIgnoreCase))
@@ -217,11 +217,9 @@ public sealed class LocalizedStrings : INotifyPropertyChanged
 
     private static string Unescape(string value)
     {
-        // Backslash pairs are replaced first, then \" and \n.
-        return value
-            .Replace("\\\\", "\\", StringComparison.Ordinal)
-            .Replace("\\\"", "\"", StringComparison.Ordinal)
-            .Replace("\\n", Environment.NewLine, StringComparison.Ordinal);
+        // One pass over \\, \" and \n, so an escaped backslash never joins the letter after it.
+        return Regex.Replace(value, @"\\([\\""n])",
+            match => match.Groups[1].Value == "n" ? Environment.NewLine : match.Groups[1].Value);
     }
 
     private void OnPropertyChanged([CallerMemberName] string? propertyName = null)

@@ -36,6 +36,7 @@ public sealed class LocalizedStringsTests
 
     [Theory]
     [InlineData("zh-TW", "zh-Hant", "結束")]
+    [InlineData("zh-Hant-TW", "zh-Hant", "結束")]
     [InlineData("pt", "pt-PT", "Sair")]
     [InlineData("fr-CA", "fr", "Quitter")]
     [InlineData("it-IT", "en", "Exit")]
