@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Forms;
@@ -47,8 +48,8 @@ public sealed class TrayIconService : IDisposable
 
     public void UpdateContextMenu()
     {
-        // A fresh menu is built every time; the previous ContextMenuStrip is replaced, not edited
-        // in place.
+        // A fresh menu is built every time; the previous ContextMenuStrip is replaced and disposed,
+        // not edited in place.
         var menu = new ContextMenuStrip();
 
         var showItem = new ToolStripMenuItem(LocalizedStrings.Instance["tray.menu.show"]);
@@ -65,7 +66,9 @@ public sealed class TrayIconService : IDisposable
         exitItem.Click += (_, _) => _onExitRequested();
         menu.Items.Add(exitItem);
 
+        var previousMenu = _notifyIcon.ContextMenuStrip;
         _notifyIcon.ContextMenuStrip = menu;
+        previousMenu?.Dispose();
     }
 
     public void Dispose()
@@ -98,9 +101,13 @@ public sealed class TrayIconService : IDisposable
                 encoder.Save(memStream);
 
                 using var bitmap = new Bitmap(memStream);
-                // The icon wraps a handle created from the bitmap, which is itself disposed when
-                // this method returns.
-                return System.Drawing.Icon.FromHandle(bitmap.GetHicon());
+                // FromHandle does not own the handle made from the bitmap, so an owning copy is
+                // returned and the handle destroyed.
+                var iconHandle = bitmap.GetHicon();
+                using var borrowedIcon = System.Drawing.Icon.FromHandle(iconHandle);
+                var icon = (System.Drawing.Icon)borrowedIcon.Clone();
+                DestroyIcon(iconHandle);
+                return icon;
             }
         }
         catch
@@ -111,4 +118,7 @@ public sealed class TrayIconService : IDisposable
         return System.Drawing.Icon.ExtractAssociatedIcon(
             System.Windows.Forms.Application.ExecutablePath);
     }
+
+    [DllImport("user32.dll")]
+    private static extern bool DestroyIcon(IntPtr handle);
 }
