@@ -24,11 +24,9 @@ public sealed class TrayIconService : IDisposable
         _onSettingsRequested = onSettingsRequested;
         _onExitRequested = onExitRequested;
 
-        var icon = GetAppIcon();
-
         _notifyIcon = new NotifyIcon
         {
-            Icon = icon,
+            Icon = GetAppIcon(),
             Text = "SolreLia",
             Visible = true
         };
