@@ -91,11 +91,11 @@ public sealed class TrayIconService : IDisposable
                 using var stream = resourceInfo.Stream;
                 // The ICO resource is re-encoded to PNG and loaded as a Bitmap so an HICON can be
                 // made from it.
-                var decoder = BitmapFrame.Create(stream);
+                var frame = BitmapFrame.Create(stream);
 
                 using var memStream = new MemoryStream();
                 var encoder = new PngBitmapEncoder();
-                encoder.Frames.Add(decoder);
+                encoder.Frames.Add(frame);
                 encoder.Save(memStream);
 
                 using var bitmap = new Bitmap(memStream);
